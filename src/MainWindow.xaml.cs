@@ -30,7 +30,7 @@ namespace DomainDataEditor
             {
                 OpenFileDialog ofd = new OpenFileDialog();
 
-                if (ofd.ShowDialog() != DialogResult.OK)
+                if (ofd.ShowDialog() != System.Windows.Forms.DialogResult.OK)
                     return;
 
                 // The UI is reset before the file is read, so a failed read leaves empty lists but
