@@ -219,10 +219,13 @@ namespace DomainDataEditor
                 int selected_index = zones_list.SelectedIndex;
                 if (selected_index == -1) return;
 
-                // Convert.ToInt32 throws on text that is not a number; the catch shows the message
-                // and the zone keeps the old level and money only if the first conversion failed.
-                domain.zones[zones_list.SelectedIndex].Level = Convert.ToInt32(zone_lvl.Text);
-                domain.zones[zones_list.SelectedIndex].Money = Convert.ToInt32(zone_cost.Text);
+                // Convert.ToInt32 throws on text that is not a number; both fields are converted
+                // before either is stored, so when the catch shows the message the zone keeps its
+                // old level and money.
+                int _level = Convert.ToInt32(zone_lvl.Text);
+                int _money = Convert.ToInt32(zone_cost.Text);
+                domain.zones[zones_list.SelectedIndex].Level = _level;
+                domain.zones[zones_list.SelectedIndex].Money = _money;
                 // Replacing a ListBox item clears the selection, which fires SelectionChanged with
                 // -1; the saved index is restored afterwards to reselect the zone.
                 zones_list.Items[zones_list.SelectedIndex] = String.Format("{0} ({1} ур.)",
