@@ -33,8 +33,8 @@ namespace DomainDataEditor
                 if (ofd.ShowDialog() != System.Windows.Forms.DialogResult.OK)
                     return;
 
-                // The UI is reset before the file is read, so a failed read leaves empty lists but
-                // the save button still enabled.
+                // The UI is reset before the file is read, so a failed read leaves empty lists and
+                // the save button disabled until a file is read through.
                 zones_list.Items.Clear();
                 tw_shedule_list.Items.Clear();
 
@@ -52,7 +52,7 @@ namespace DomainDataEditor
                 minute.IsEnabled = true;
                 add_tw.IsEnabled = true;
 
-                save.IsEnabled = true;
+                save.IsEnabled = false;
 
                 filename = ofd.FileName;
 
@@ -108,6 +108,7 @@ namespace DomainDataEditor
                 }
 
                 tw_shedule_list.IsEnabled = true;
+                save.IsEnabled = true;
                 max_battles.IsEnabled = true;
 
                 max_battles.Text = domain.battles_max.ToString();
