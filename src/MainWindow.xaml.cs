@@ -24,7 +24,7 @@ namespace DomainDataEditor
         }
 
 
-        private void Button_Click_1(object sender, RoutedEventArgs e)
+        private void open_Click(object sender, RoutedEventArgs e)
         {
             try
             {
@@ -213,7 +213,7 @@ namespace DomainDataEditor
             }
         }
 
-        private void zone_edit_Click_1(object sender, RoutedEventArgs e)
+        private void zone_edit_Click(object sender, RoutedEventArgs e)
         {
             try
             {
@@ -328,7 +328,7 @@ namespace DomainDataEditor
             tw_shedule_list.Items.RemoveAt(tw_shedule_list.SelectedIndex);
         }
 
-        private void edit_tw_Click_1(object sender, RoutedEventArgs e)
+        private void edit_tw_Click(object sender, RoutedEventArgs e)
         {
             try
             {
@@ -386,7 +386,7 @@ namespace DomainDataEditor
             }
         }
 
-        private void save_Click_1(object sender, RoutedEventArgs e)
+        private void save_Click(object sender, RoutedEventArgs e)
         {
             // The limit is checked before the file is opened, because FileMode.Create empties the
             // file at once and a later failure would leave it cut short.
