@@ -426,7 +426,7 @@ namespace DomainDataEditor
 
                     // The limit is taken from the text box, not domain.battles_max, so edits in
                     // the box are saved without a separate apply step.
-                    writer.Write(Convert.ToInt32(max_battles.Text));
+                    writer.Write(_battles_max);
 
                     writer.Close();
                 }
